@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ControllerPoints : MonoBehaviour {
+
+	public Text _lblPoints;
+	public Text _lblbEffectPoints;
+	AudioSource _aSource;
+	Animator _anim;
+	
+	private int _totalPoints;
+	private static ControllerPoints _instance;
+
+	// Use this for initialization
+	void Start () {
+		_instance = this;
+		_totalPoints = PlayerPrefs.GetInt("game-points");
+		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _totalPoints;
+		_aSource = GetComponent<AudioSource>();
+		_anim = GetComponent<Animator>();
+	}
+
+	public static void S_AddPoints(int points){
+		_instance.AddPoints(points);		
+	}
+
+	public void SetTExtPoints(){
+		_lblPoints.text = Utility.GetTextLocalize("have") + " "+ _totalPoints;
+	}
+		
+	public void AddPoints(int points){
+		int _current = _totalPoints;
+		_current += points;
+		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _current;
+
+		PlayerPrefs.SetInt("game-points", _current);
+		_totalPoints = _current; 
+		_aSource.Play();
+	}
+
+	public void RemovePoints(int points){
+		int _current = _totalPoints;
+		_current -= points;
+		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _current;
+
+		PlayerPrefs.SetInt("game-points", _current);
+		_totalPoints = _current;
+		_aSource.Play();
+	}
+
+	public void AddPointsAnimation(int points){
+		_lblbEffectPoints.text = "+"+points;
+		_anim.SetTrigger("AddPoints");
+
+		AddPoints(points);
+	}
+
+	public static int GetPoints{ 
+		get{ return PlayerPrefs.GetInt("game-points"); }
+	}
+}
