@@ -31,7 +31,7 @@ public class ControllerCharacter : MonoBehaviour
 	private CarouselController _carousel;
 	private int _currentCharacter;
 
-	private string _keyUnlocked;
+	private string _keyUnlocked = "titlePopupUnlocked";
 	private string _stateCharUpdate;
 
 	private void Awake()

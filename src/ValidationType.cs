@@ -1,0 +1,4 @@
+public enum ValidationType {
+	facebook,
+	ads
+}
