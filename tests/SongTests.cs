@@ -9,7 +9,8 @@ public class SongTests : GameTest
 {
 	static Transform Item(string songName)
 	{
-		return Obj("ListSongs").transform.Cast<Transform>().First(t => t.Find("lblSongName").GetComponent<Text>().text.StartsWith(songName));
+		var list = Obj("ListSongs").transform;
+		return Enumerable.Range(0, list.childCount).Select(list.GetChild).First(t => t.Find("lblSongName").GetComponent<Text>().text.StartsWith(songName));
 	}
 	static bool Enabled(Transform item, string button) { return item.Find("Levels/" + button).GetComponent<Button>().interactable; }
 

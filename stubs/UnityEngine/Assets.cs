@@ -148,7 +148,6 @@ namespace UnityEngine
 		}
 
 		public AudioClip GetAudioClip(bool threeD) { return new AudioClip { name = Path.GetFileNameWithoutExtension(url), length = 30f }; }
-		public AudioClip audioClip { get { return GetAudioClip(false); } }
 		public void Dispose() { }
 	}
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
 		public void SetInteger(string name, int value) { ints[name] = value; }
-		public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
 	}
 
 	/// Alive for its duration after it is enabled.

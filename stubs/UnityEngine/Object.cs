@@ -119,7 +119,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -163,7 +163,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(Math.Clamp(index, 0, list.Count), this);
 		}
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
 	public class RectTransform : Transform { }
