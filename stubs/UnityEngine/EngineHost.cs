@@ -272,7 +272,6 @@ namespace UnityEngine
 					foreach (var x in list) copy.Add(Map(x, map));
 					return copy;
 				case IDictionary d: return Activator.CreateInstance(v.GetType(), d);
-				case ISet<string> s: return new HashSet<string>(s);
 				default: return v;
 			}
 		}
