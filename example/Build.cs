@@ -106,10 +106,13 @@ public static partial class Scenes
 	}
 }
 
-// Plays the part of the popups' show/hide animation clips: the "show"/"hide" triggers turn the window on and off.
+// Plays the part of the popups' show/hide animation clips: the "show"/"hide" triggers turn the window on and off,
+// "showDownload" shows its download step.
 public class AnimatedWindow : MonoBehaviour
 {
 	public GameObject window;
+	public GameObject download;
 	void OnShowWindow() { window.SetActive(true); }
+	void OnShowDownload() { download.SetActive(true); }
 	void OnHideWindow() { window.SetActive(false); }
 }

@@ -22,6 +22,7 @@ public static partial class Scenes
 		Animator.AddEvent("Giro", "FinishAnimation");
 		Animator.AddEvent("show", "OnShowWindow");
 		Animator.AddEvent("hide", "OnHideWindow");
+		Animator.AddEvent("showDownload", "OnShowDownload");
 	}
 
 	static void Loading()
@@ -80,15 +81,18 @@ public static partial class Scenes
 		var p = root.AddComponent<ControllerPopupNewSong>();
 		p._anim = root.AddComponent<Animator>();
 		var w = Panel(root, "PanelNewSong", "titleNewSong");
-		root.AddComponent<AnimatedWindow>().window = w;
+		var aw = root.AddComponent<AnimatedWindow>();
+		aw.window = w;
 		p._backg = w.GetComponent<Image>();
 		p._icon = Img(w, "imgIcon");
 		p._songName = Txt(w, "lblSongName");
 		p._songSize = Txt(w, "lblSongSize");
 		p._message = Txt(w, "lblMessage");
-		p._progress = Sld(w, "sldProgress");
 		p._btnDownload = Btn(w, "btnDownload", "btnDownload").On(p, "DescagarCancion").gameObject;
-		Btn(w, "btnContinue", "btnAccept").On(p, "ContinueDownload");
+		// The download step: shown by the "showDownload" trigger once Download has checked coins and network.
+		var d = aw.download = Go("Download", w, false);
+		p._progress = Sld(d, "sldProgress");
+		Btn(d, "btnContinue", "btnAccept").On(p, "ContinueDownload");
 		p._btnCancel = Btn(w, "btnCancel", "btnCancel").On(p, "CancelDownload").gameObject;
 		Btn(w, "btnClose", "btnClose").On(p, "HidePopup");
 		EngineHost.MakePrefab(root);

@@ -61,6 +61,7 @@ public class BackgroundSong : MonoBehaviour
 	/// </summary>
 	public static void PlaySong()
 	{
+		if(PlayerPrefs.GetString("enable_song") != "true") return;
 		instance._audioSource.Play ();
 		instance._playing = true;
 		instance._pausing = false;

@@ -95,9 +95,11 @@ public class StartupTests : GameTest
 		Launch();
 		PlayerPrefs.SetInt("game-points", coins);
 		Launch(online);
-		Do("click btnDownload");
+		Assert.Null(Obj("btnContinue"));
+		Do("click btnDownload", "click btnContinue");
 		Assert.Equal(message, TextOf("PanelNewSong/lblMessage"));
 		Assert.Null(Obj("PanelNewSong/btnDownload"));
+		Assert.Null(Obj("btnContinue"));
 		Assert.Equal(coins, Coins);
 	}
 
@@ -148,7 +150,17 @@ public class StartupTests : GameTest
 		Do("click btnPause", "wait 5");
 		Assert.True(BackgroundSong.audioS.volume < 0.01f);
 		Launch();
-		Do("click btnSettings", "toggle chkSound off", "click btnPlay", "wait 1");
+		Do("click btnSettings", "toggle chkSound off", "click btnPlay", "wait 1", "click btnSelect", "wait 1", "click btnEasy", "wait 1");
+		Assert.Equal("Scene 5 - Game", Scene);
+		Assert.False(BackgroundSong.audioS.isPlaying);
+		PlayNotes(0, 2, hit: false);
+		Assert.NotNull(Obj("PanelGameOver"));
+		Do("wait 3");
+		Assert.False(BackgroundSong.audioS.isPlaying);
+		Do("click btnSong", "wait 1", "click btnEasy", "wait 1");
+		PlayNotes(0, NoteCount);
+		Do("wait 6");
+		Assert.NotNull(Obj("Panel Finish"));
 		Assert.False(BackgroundSong.audioS.isPlaying);
 	}
 
