@@ -150,7 +150,8 @@ public class StartupTests : GameTest
 		Do("click btnPause", "wait 5");
 		Assert.True(BackgroundSong.audioS.volume < 0.01f);
 		Launch();
-		Do("click btnSettings", "toggle chkSound off", "click btnPlay", "wait 1", "click btnSelect", "wait 1", "click btnEasy", "wait 1");
+		Do("click btnSettings", "toggle chkSound off");
+		ToGame();
 		Assert.Equal("Scene 5 - Game", Scene);
 		Assert.False(BackgroundSong.audioS.isPlaying);
 		PlayNotes(0, 2, hit: false);
