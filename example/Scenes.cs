@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 
 public static partial class Scenes
 {
-	public const string Server = "http://content.example/Unity/";
+	public const string Server = "https://content.example/Unity/";
 
 	public static void Register()
 	{
@@ -276,6 +276,7 @@ public static partial class Scenes
 		g._lblMultipler = Txt(cv, "lblMultiplier");
 		g._progress = Sld(cv, "sldLife", 0.5f);
 		Act(cv, "btnPause", g, "titlePause");
+		g._btnEnableChar = Act(cv, "btnEnableChar", g, "titleCharacter").transform.GetChild(0).GetComponent<Text>();
 		var combo = Go("Combo", cv, false);
 		var ch = combo.AddComponent<ControllerComboHits>();
 		ch._anim = combo.AddComponent<Animator>();
@@ -315,7 +316,6 @@ public static partial class Scenes
 		var st = Go("Stamp", pf);
 		g._stampAnim = st.AddComponent<Animator>();
 		g._stampText = Txt(st, "lblStamp");
-		g._btnEnableChar = Act(pf, "btnEnableChar", g, "btnShare").transform.GetChild(0).GetComponent<Text>();
 		Act(pf, "btnReset", g, "btnReset");
 		Act(pf, "btnSong", g, "btnSongs");
 		SongPopup(g, pf);

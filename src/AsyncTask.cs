@@ -103,10 +103,9 @@ public class AsyncTask : MonoBehaviour
 		Debug.Log (PreviewSongListData.previewSongList.Count);
 
 		// Progress is matched by position, so server entry i must be the same song as old entry i.
-		// The server list must be at least as long as the old one, or indexing throws. Songs past
-		// the old count keep the server's values. Each preview entry is replaced by the old entry
-		// as a whole.
-		for(int i = 0; i < _tmpSongs.Count; i++)
+		// Only the entries both lists hold are merged. Songs past the old count keep the server's
+		// values. Each preview entry is replaced by the old entry as a whole.
+		for(int i = 0; i < _tmpSongs.Count && i < SongListData.songList.Count; i++)
 		{
 			Debug.Log ("valor de i = " + i);
 			SongListData.songList[i].fileName = _tmpSongs[i].fileName;
@@ -177,7 +176,7 @@ public class AsyncTask : MonoBehaviour
 		Debug.Log(TransferFiles.dataText);
 		CharacterListData.LoadText ( TransferFiles.dataText );
 
-		for(int i = 0; i < _tmpChar.Count; i++)
+		for(int i = 0; i < _tmpChar.Count && i < CharacterListData.characterList.Count; i++)
 		{
 			CharacterListData.characterList[i].state = _tmpChar[i].state;
 			// The first character is always flagged isUpdate. The others keep their previous flag.

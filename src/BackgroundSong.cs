@@ -48,7 +48,7 @@ public class BackgroundSong : MonoBehaviour
 
 		if ( _pausing ) {
 			_audioSource.volume = Mathf.Lerp (_audioSource.volume, 0.0f, 1.0f * Time.deltaTime);
-			if ( _audioSource.volume <= 0.0f ) {
+			if ( _audioSource.volume <= 0.01f ) {
 				_audioSource.volume = 0.0f;
 				_audioSource.Pause ();
 				_pausing = false;

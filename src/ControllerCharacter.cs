@@ -259,15 +259,14 @@ public class ControllerCharacter : MonoBehaviour
 	private IEnumerator DownloadCharacter()
 	{						
 		CharacterListParameters _char = CharacterListData.characterList[_currentCharacter];				
-		// Points are removed before the download starts, so cancelling or a failed download does
-		// not give them back.
-		GameObject.Find("GUI - 1/Panel/Points").GetComponent<ControllerPoints>().RemovePoints(_char.price);
 		string bundleUrl = string.Empty;			
 		// Example: _server "S/", platform Android, fileName "Lola" gives "S/Android/lola.unity3d".
 		bundleUrl = _server + string.Empty + Application.platform.ToString() + "/" + _char.fileName.ToLower() + ".unity3d";
 		Debug.Log("bundleUrl : " + bundleUrl);
 		yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar, _char.fileName.ToLower() + ".unity3d"));
-		// State is saved only after the download coroutine ends.
+		// Points are removed and state is saved only after the download coroutine ends, so
+		// cancelling keeps the points.
+		GameObject.Find("GUI - 1/Panel/Points").GetComponent<ControllerPoints>().RemovePoints(_char.price);
 		CharacterListData.characterList[_currentCharacter].state = "unlock";
 		CharacterListData.characterList[_currentCharacter].isUpdate = true;
 		CharacterListData.Instance.Save(Path.Combine(Application.persistentDataPath, _filenameCharacters));

@@ -183,8 +183,7 @@ public class ControllerGame : MonoBehaviour
 			break;
 
 		case "btnEnableChar":
-			// Shares with 3 checks and as a best score instead of toggling the dancer.
-			ShowMessageFacebook(3, true);
+			SwitchEnableCharacterState();
 			break;
 		}
 	}
@@ -196,7 +195,9 @@ public class ControllerGame : MonoBehaviour
 			_enableCharacter = false;			
 			PlayerPrefs.SetString("enable_character", "false");
 		}
-		else
+		// The dancer can come on only when its prefab was loaded (PreviusGame loads it when the
+		// dancer is on); else the switch stays off.
+		else if(CurrentGameData.Instance.character != null)
 		{
 			_enableCharacter = true;
 			PlayerPrefs.SetString("enable_character", "true");

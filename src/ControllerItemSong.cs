@@ -247,7 +247,7 @@ public class ControllerItemSong : MonoBehaviour {
 
 		string bundleUrl = string.Empty;
 		
-		if(_parameters.clip == null) {
+		if(_parameters.clip == null && (_previewParameters.songDownload || TransferFiles.isConnection)) {
 			
 			Debug.Log ("_previewParameters.songDownload = " + _previewParameters.songDownload);
 			if(_previewParameters.songDownload) {
@@ -275,8 +275,6 @@ public class ControllerItemSong : MonoBehaviour {
 
 	public IEnumerator DownloadNewSong () {
 
-		GameObject.Find("Canvas/Panel/Points").GetComponent<ControllerPoints>().RemovePoints(_parameters.minScore);
-		
 		string bundleUrl = string.Empty;	
 
 		bundleUrl = _controller._server + string.Empty + Application.platform + "/" + _parameters.fileName + ".unity3d";
@@ -292,6 +290,8 @@ public class ControllerItemSong : MonoBehaviour {
 		_parameters.songEasy = TransferFiles.bundle.LoadAsset(_parameters.fileName + "-easy", typeof(SongData)) as SongData;				
 		_parameters.songMedium = TransferFiles.bundle.LoadAsset(_parameters.fileName + "-medium", typeof(SongData)) as SongData;				
 		_parameters.songHard = TransferFiles.bundle.LoadAsset(_parameters.fileName + "-hard", typeof(SongData)) as SongData;
+		TransferFiles.bundle.Unload(false);
+		GameObject.Find("Canvas/Panel/Points").GetComponent<ControllerPoints>().RemovePoints(_parameters.minScore);
 		_parameters.state = "downloaded";		
 		
 		SongListData.songList[_parameters.indexLevel].state = "downloaded";

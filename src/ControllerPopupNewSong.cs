@@ -20,7 +20,7 @@ public class ControllerPopupNewSong : MonoBehaviour {
 
 	private PreviewSongListParameters _param;
 	private SongListParameters _songParam;
-	private string _server = "http://www.dance-server.example/Unity/";
+	private string _server = "https://www.dance-server.example/Unity/";
 
 	public void Init(){
 
@@ -110,9 +110,6 @@ public class ControllerPopupNewSong : MonoBehaviour {
 
 	IEnumerator Download (){
 		
-		GameObject _gPoints = GameObject.Find("Canvas/Panel/Points");
-		_gPoints.GetComponent<ControllerPoints>().RemovePoints(_songParam.minScore);
-
 		string bundleUrl = string.Empty;
 		bundleUrl = _server+Application.platform+"/"+(_songParam.fileName+".unity3d");
 		Debug.Log("bundleUrl : "+bundleUrl);
@@ -122,6 +119,9 @@ public class ControllerPopupNewSong : MonoBehaviour {
 		_songParam.songEasy = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-easy", typeof(SongData)) as SongData;
 		_songParam.songMedium = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-medium", typeof(SongData)) as SongData;
 		_songParam.songHard = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-hard", typeof(SongData)) as SongData;
+		TransferFiles.bundle.Unload(false);
+		GameObject _gPoints = GameObject.Find("Canvas/Panel/Points");
+		_gPoints.GetComponent<ControllerPoints>().RemovePoints(_songParam.minScore);
 		_songParam.state = "downloaded";
 		
 		SongListData.songList[_songParam.indexLevel].state = "downloaded";	

@@ -159,8 +159,9 @@ public class ControllerSongPopup : MonoBehaviour
 	{
 		string bundleUrl = string.Empty;
 
-		// A clip already held in memory skips the fetch and the saves.
-		if(_param.clip == null)
+		// A clip already held in memory skips the fetch and the saves, as does being offline with
+		// no preview on disk.
+		if(_param.clip == null && (_prevParam.songDownload || TransferFiles.isConnection))
 		{
 			Debug.Log("_previewParameters.songDownload = " + _prevParam.songDownload);
 
@@ -207,10 +208,6 @@ public class ControllerSongPopup : MonoBehaviour
     
 	public IEnumerator DownloadNewSong()
 	{
-        // Points are removed before the download starts, and stopping the coroutine later leaves
-        // them removed.
-        GameObject.Find("GUI Canvas/Panel Finish/Points").GetComponent<ControllerPoints>().RemovePoints(_param.minScore);
-
 		string bundleUrl = string.Empty;
 		
 		// With fileName "song1" on Android this gives _server + "Android/song1.unity3d".
@@ -228,6 +225,10 @@ public class ControllerSongPopup : MonoBehaviour
 		_param.songEasy = TransferFiles.bundle.LoadAsset (_param.fileName + "-easy", typeof(SongData)) as SongData;
         _param.songMedium = TransferFiles.bundle.LoadAsset (_param.fileName + "-medium", typeof(SongData)) as SongData;
         _param.songHard = TransferFiles.bundle.LoadAsset (_param.fileName + "-hard", typeof(SongData)) as SongData;
+		TransferFiles.bundle.Unload (false);
+        // Points are removed only once the bundle is in, so a cancelled or failed download keeps
+        // them.
+        GameObject.Find("GUI Canvas/Panel Finish/Points").GetComponent<ControllerPoints>().RemovePoints(_param.minScore);
 		// Set on both the local copy and the list entry so the saved list records the download.
 		_param.state = "downloaded";
 		SongListData.songList [_param.indexLevel].state = "downloaded";
@@ -238,7 +239,7 @@ public class ControllerSongPopup : MonoBehaviour
 		EnviarDatosFlurry (SongListData.songList[_param.indexLevel]);
 
 		CurrentGameData.Instance.levelGame = _param.indexLevel;
-		CurrentGameData.Instance.songName = _songName.text;
+		CurrentGameData.Instance.songName = _title.text;
         
 		// A levelType other than these three leaves the current song unchanged.
 		if(CurrentGameData.Instance.levelType == "hard") 

@@ -34,7 +34,7 @@ public class InGameMenu : BaseMenu
 	{
 		// The area is just tall enough for two fixed-height buttons plus their vertical margins,
 		// and it is centred on screen.
-		float h = CustomSkin.button.fixedHeight * 2 + CustomSkin.button.margin.vertical;
+		float h = GUI.skin.button.fixedHeight * 2 + GUI.skin.button.margin.vertical;
 		GUILayout.BeginArea(new Rect(Screen.width / 2 - 250, Screen.height / 2 - h / 2, 500, h));
 		if (GUILayout.Button("Resume"))
 		{

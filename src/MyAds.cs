@@ -148,6 +148,7 @@ public class MyAds : MonoBehaviour {
 	/// <param name="e">E.</param>
 	void HandleAdClosing( object sender, System.EventArgs e )
 	{
+		interstitial.Destroy();
 		InitializeInterstitial();
 		SceneManager.LoadScene( sceneName );
 	}

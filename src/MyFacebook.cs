@@ -149,7 +149,7 @@ public class MyFacebook : MonoBehaviour
 		var responseObject = Json.Deserialize( response ) as Dictionary<string, object>;
 		object requestIdH;
 		List<object> requestId = new List<object>();
-		if ( responseObject.TryGetValue( "to", out requestIdH ) )
+		if ( responseObject != null && responseObject.TryGetValue( "to", out requestIdH ) )
 		{
 			requestId = (List<object>)requestIdH;
 		}

@@ -79,6 +79,7 @@ public class GameplayTests : GameTest
 		Assert.DoesNotContain("[Resume]", GUI.Drawn);
 		PlayNotes(0, 1);
 		Assert.Equal(1, Gameplay.GetNumNotesHit());
+		Get<InGameMenu>("Gameplay").CustomSkin = null;
 		Do("key Escape", "gui Back to Main Menu", "wait 1");
 		Assert.Equal("Scene 1 - Main", Scene);
 	}
@@ -164,6 +165,29 @@ public class GameplayTests : GameTest
 		PlayNotes(0, NoteCount);
 		Do("wait 6");
 		Assert.Equal("Summer Spin\nDJ Copper", TextOf("PopupSong/lblTitle"));
+		Do("network off", "click btnPreview", "click PopupSong/btnDownload");
+		Assert.Null(Obj("PopupSong").GetComponent<AudioSource>());
+		Assert.False(PreviewSongListData.previewSongList[2].songDownload);
+		Assert.Equal(3, Coins);
+	}
+
+	[Fact]
+	public void TheDancerButtonSwitchesTheDancerAndKeepsItAndStaysOffWithNoDancerLoaded()
+	{
+		Launch();
+		ToGame();
+		Do("click btnEnableChar");
+		Assert.False(Game._enableCharacter);
+		Assert.Equal("false", PlayerPrefs.GetString("enable_character"));
+		Do("click btnEnableChar");
+		Assert.Equal("true", PlayerPrefs.GetString("enable_character"));
+		Launch();
+		Do("click btnSettings", "toggle chkCharacter off");
+		ToGame();
+		Do("click btnEnableChar");
+		Assert.Equal("false", PlayerPrefs.GetString("enable_character"));
+		PlayNotes(0, 2, hit: false);
+		Assert.NotNull(Obj("PanelGameOver"));
 	}
 
 	[Fact]

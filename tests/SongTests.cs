@@ -69,6 +69,16 @@ public class SongTests : GameTest
 	}
 
 	[Fact]
+	public void OfflineASongWhosePreviewWasNeverFetchedPlaysNoOtherSongsPreviewAndStaysUnfetched()
+	{
+		Launch();
+		ToSongs();
+		Do("click btnSong 2", "click btnClose", "network off", "click btnSong 1");
+		Assert.Null(Item("Summer Spin").GetComponent<AudioSource>());
+		Assert.False(PreviewSongListInfo.PreviewSongListXML.Load(DataFile("PreviewSongList.xml")).previewSongListParameters[2].songDownload);
+	}
+
+	[Fact]
 	public void UnlockingASongAsksFirstThenRemovesItsPriceAndDownloadsIt()
 	{
 		Launch();
@@ -79,7 +89,9 @@ public class SongTests : GameTest
 		Do("click btnDownload");
 		Assert.Equal("Spend 10 coins to download this song?", TextOf("PanelSecurity/lblSecurity"));
 		Assert.Equal(10, Coins);
-		Do("click btnAcceptS", "wait 1");
+		Do("network off", "click btnAcceptS", "wait 1");
+		Assert.Equal(10, Coins);
+		Do("network on", "click btnSong 2", "click btnDownload", "click btnAcceptS", "wait 1");
 		Assert.Equal(0, Coins);
 		Assert.Equal("downloaded", SavedSong(1).state);
 		Assert.True(File.Exists(DataFile("Android/song2.unity3d")));

@@ -45,6 +45,27 @@ public class StartupTests : GameTest
 	}
 
 	[Fact]
+	public void AServerListShorterThanTheSavedOneIsStillMergedSavedAndShowsTheNewSong()
+	{
+		Launch();
+		SongListData.songList[0].pointsEasy = 2;
+		SongListData.songList.Add(SongListData.songList[2]);
+		PreviewSongListData.previewSongList.Add(PreviewSongListData.previewSongList[2]);
+		CharacterListData.characterList[1].state = "unlock";
+		CharacterListData.characterList.Add(CharacterListData.characterList[2]);
+		SongListData.Instance.Save(DataFile("SongList.xml"));
+		PreviewSongListData.Instance.Save(DataFile("PreviewSongList.xml"));
+		CharacterListData.Instance.Save(DataFile("CharacterList.xml"));
+		Launch();
+		Assert.Equal(3, SongListInfo.SongListXML.Load(DataFile("SongList.xml")).songListParameters.Count);
+		Assert.Equal(2, SavedSong(0).pointsEasy);
+		var dancers = CharacterListInfo.CharacterListXML.Load(DataFile("CharacterList.xml")).characterListParameters;
+		Assert.Equal(3, dancers.Count);
+		Assert.Equal("unlock", dancers[1].state);
+		Assert.Equal("DJ Copper - Summer Spin", TextOf("NewSongPopup(Clone)/PanelNewSong/lblSongName"));
+	}
+
+	[Fact]
 	public void WithoutNetworkTheLocalListsStayAndNothingIsRegistered()
 	{
 		Launch(online: false);
@@ -76,7 +97,11 @@ public class StartupTests : GameTest
 		Assert.Equal("DJ Copper - Summer Spin", TextOf("NewSongPopup(Clone)/PanelNewSong/lblSongName"));
 		Assert.Equal("3.1 MB", TextOf("NewSongPopup(Clone)/PanelNewSong/lblSongSize"));
 		Assert.True(File.Exists(DataFile("song3_preview_new.jpg")));
-		Do("click btnDownload", "click btnContinue", "wait 2");
+		Do("click btnDownload", "network off", "click btnContinue", "wait 2");
+		Assert.Equal("Scene 1 - Main", Scene);
+		Assert.Equal(7, Coins);
+		Do("network on", "click btnContinue", "wait 2");
+		Assert.Contains("bundleUrl : https://www.dance-server.example/Unity/Android/song3.unity3d", Log);
 		Assert.Equal("Scene 5 - Game", Scene);
 		Assert.Equal(2, Coins);
 		Assert.Equal("downloaded", SavedSong(2).state);

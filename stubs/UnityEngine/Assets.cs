@@ -29,6 +29,9 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+		// As in Unity, a bundle file can't be loaded again while a copy of it is loaded: Unload frees it. A new launch starts with none.
+		internal static readonly HashSet<string> loadedFiles = new HashSet<string>();
+		string file;
 		readonly Dictionary<string, JsonElement> descriptions = new Dictionary<string, JsonElement>();
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
@@ -44,7 +47,19 @@ namespace UnityEngine
 			Object asset = Make(name);
 			return type.IsInstanceOfType(asset) ? asset : null;
 		}
-		public void Unload(bool unloadAllLoadedObjects) { }
+		public void Unload(bool unloadAllLoadedObjects) { if (file != null) loadedFiles.Remove(file); file = null; }
+
+		internal static AssetBundle Load(string file, string text)
+		{
+			if (!loadedFiles.Add(file))
+			{
+				Debug.LogError("The AssetBundle '" + file + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+				return null;
+			}
+			var bundle = FromJson(text);
+			bundle.file = file;
+			return bundle;
+		}
 
 		Object Make(string name)
 		{
@@ -125,7 +140,7 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
 		public Texture2D texture { get { return new Texture2D(200, 200); } }
-		public AssetBundle assetBundle { get { return bundle ?? (bundle = error == null ? AssetBundle.FromJson(text) : null); } }
+		public AssetBundle assetBundle { get { return bundle ?? (bundle = error == null ? AssetBundle.Load(Path.GetFileName(url), text) : null); } }
 
 		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 
-		public void Play() { time = 0; paused = false; isPlaying = clip != null; }
+		public void Play() { if (!paused) time = 0; paused = false; isPlaying = clip != null; }
 		public void Pause() { paused = isPlaying; isPlaying = false; }
 		public void UnPause() { if (paused) { paused = false; isPlaying = true; } }
 		public void Stop() { time = 0; paused = false; isPlaying = false; }

@@ -29,7 +29,7 @@ namespace UnityEngine
 			foreach (var g in all) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
 			all.Clear(); destroyQueue.Clear(); coroutines.Clear(); scenes.Clear();
 			pendingScene = null; sceneName = ""; Time.time = 0; Time.frameCount = 0;
-			Input.Reset(); PlayerPrefs.Reset(); GUILayout.Press(null); GUILayout.EndFrame(); GUI.Drawn.Clear(); GUI.skin = null; Animator.events.Clear();
+			Input.Reset(); PlayerPrefs.Reset(); GUILayout.Press(null); GUILayout.EndFrame(); GUI.Drawn.Clear(); GUI.skin = null; Animator.events.Clear(); AssetBundle.loadedFiles.Clear();
 		}
 
 		public static void Frame()

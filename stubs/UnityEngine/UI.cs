@@ -140,7 +140,9 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static readonly List<string> Drawn = new List<string>();
-		public static GUISkin skin { get; set; }
+		static GUISkin current;
+		/// Unity's built-in skin until the game sets its own; null goes back to it.
+		public static GUISkin skin { get { return current ?? (current = new GUISkin()); } set { current = value; } }
 		public static void Label(Rect position, string text, GUIStyle style) { Drawn.Add(text); }
 		public static void Box(Rect position, string text) { if (text != "") Drawn.Add(text); }
 	}
