@@ -244,10 +244,10 @@ public class CarouselController : MonoBehaviour
 		int indexObject = 0;
 		for(int i =0; i < objectsCarousel.Count; i++)
 		{	
-			float dis2 = GetDistance(i);
-			if(dis2 < dis)
+			float distance = GetDistance(i);
+			if(distance < dis)
 			{
-				dis = dis2;
+				dis = distance;
 				indexObject = i;
 			}
 		}

@@ -26,7 +26,7 @@ public class ControllerCharacter : MonoBehaviour
 	public Text _lblNameCharacter;
 	public Localize _lblButtonSelect;
 
-	private List<GameObject> _characters2 = new List<GameObject>();
+	private List<GameObject> _characterPrefabs = new List<GameObject>();
 	private List<GameObject> _characters = new List<GameObject>();
 	private CarouselController _carousel;
 	private int _currentCharacter;
@@ -85,9 +85,9 @@ public class ControllerCharacter : MonoBehaviour
 				bundleUrl = TransferFiles.GetPathFile(charac.parentFile + ".unity3d", charac.location, true);
 				yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar));
 			}
-			// _characters2 index i must match characterList index i, since SetCharacters and every
+			// _characterPrefabs index i must match characterList index i, since SetCharacters and every
 			// panel look dancers up by the same index.
-			_characters2.Add(TransferFiles.bundle.LoadAsset(charac.fileName, typeof(GameObject)) as GameObject);
+			_characterPrefabs.Add(TransferFiles.bundle.LoadAsset(charac.fileName, typeof(GameObject)) as GameObject);
 		}
 		SetCharacters();
 	}
@@ -96,7 +96,7 @@ public class ControllerCharacter : MonoBehaviour
 	{
 		for (int i = 0; i < CharacterListData.characterList.Count; i++) 
 		{
-			GameObject t = (GameObject) Instantiate(_characters2[i]);
+			GameObject t = (GameObject) Instantiate(_characterPrefabs[i]);
 			_characters.Add(t);
 		}
 		_carousel.objectsCarousel = _characters;
@@ -299,7 +299,7 @@ public class ControllerCharacter : MonoBehaviour
 	{
 		_panelUnloked.SetActive(isShow);
 		if(isShow)
-			_panelUnloked.GetComponent<ControllerPanelPointsCharacter>().SetDataSong(CharacterListData.characterList[_currentCharacter], _currentCharacter);
+			_panelUnloked.GetComponent<ControllerPanelPointsCharacter>().SetDataCharacter(CharacterListData.characterList[_currentCharacter], _currentCharacter);
 	}
 
 	private void ShowPanelNoUnlocked(bool isShow)

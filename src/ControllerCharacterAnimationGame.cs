@@ -37,7 +37,7 @@ public class ControllerCharacterAnimationGame : MonoBehaviour
 		}
 	}
 
-	public void PasuseCharacter(bool isPause)
+	public void PauseCharacter(bool isPause)
 	{
 		if(gameObject.activeSelf)
 		{

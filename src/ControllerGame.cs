@@ -463,7 +463,7 @@ public class ControllerGame : MonoBehaviour
 		_gPlay.PauseGame(true);
 		// _cChar may still be null during the half-second before CreateCharacter assigns it.
 		if(_enableCharacter)
-			_cChar.PasuseCharacter(true);
+			_cChar.PauseCharacter(true);
 		_panelGameOver.SetActive(true);
 
 		SendEventData("fail");
@@ -473,7 +473,7 @@ public class ControllerGame : MonoBehaviour
 	{
 		_gPlay.PauseGame(isShow);
 		if(_enableCharacter)
-			_cChar.PasuseCharacter(isShow);
+			_cChar.PauseCharacter(isShow);
 		_panelPause.SetActive(isShow);
 	}
 

@@ -91,7 +91,7 @@ public class ControllerMain : MonoBehaviour {
 		string _currentLanguage = Localization.instance.currentLanguage;
 		GameObject _panel = _panelLanguage.transform.FindChild(_currentLanguage).gameObject;		
 		GameObject _img = _panel.transform.GetChild(1).gameObject;
-		_cPoints.SetTExtPoints();
+		_cPoints.SetTextPoints();
 		_img.SetActive(isShow);
 	}
 	

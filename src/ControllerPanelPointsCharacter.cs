@@ -15,7 +15,7 @@ public class ControllerPanelPointsCharacter : MonoBehaviour {
 	private CharacterListParameters _char;
 	private int _indexChar;
 
-	public void SetDataSong(CharacterListParameters character, int index){
+	public void SetDataCharacter(CharacterListParameters character, int index){
 
 		_char = character;
 		Debug.Log("_song.minScore = " + _char.price + " --- _points.GetPoints() = "+ ControllerPoints.GetPoints);

@@ -24,7 +24,7 @@ public class ControllerPoints : MonoBehaviour {
 		_instance.AddPoints(points);		
 	}
 
-	public void SetTExtPoints(){
+	public void SetTextPoints(){
 		_lblPoints.text = Utility.GetTextLocalize("have") + " "+ _totalPoints;
 	}
 		

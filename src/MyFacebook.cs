@@ -147,12 +147,12 @@ public class MyFacebook : MonoBehaviour
 	/// <param name="response">Response.</param>
 	List<object> DeserializeJSONInvited( string response ) {
 		var responseObject = Json.Deserialize( response ) as Dictionary<string, object>;
-		object requestIdH;
-		List<object> requestId = new List<object>();
-		if ( responseObject != null && responseObject.TryGetValue( "to", out requestIdH ) )
+		object to;
+		List<object> invited = new List<object>();
+		if ( responseObject != null && responseObject.TryGetValue( "to", out to ) )
 		{
-			requestId = (List<object>)requestIdH;
+			invited = (List<object>)to;
 		}
-		return requestId;
+		return invited;
 	}
 }
