@@ -149,7 +149,6 @@ public class AsyncTask : MonoBehaviour
 
 	private IEnumerator LoadCharacterList()
 	{
-		string prevParent = string.Empty;
 		string file = TransferFiles.GetPathFile(_filenameCharacters);
 		Debug.Log ("file : " + file);
 		yield return StartCoroutine (TransferFiles.GetTextFile (file));

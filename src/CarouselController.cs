@@ -178,21 +178,19 @@ public class CarouselController : MonoBehaviour
 	public IEnumerator CompleteAnimationTouch(int index)
 	{
 		_autoMove = true;
-		int indexChar = index;
-
 		Debug.Log ("index = " + index);
 
 		// A tap on the object already in front confirms it. Any other object is rotated to the
 		// front first.
-		if(currentVisibleObject == indexChar)//validando que el objeto sea frente de la camara
+		if(currentVisibleObject == index)//validando que el objeto sea frente de la camara
 		{
 			gameObject.SendMessage("ValidateSelection");//el objeto esta al frente de la camara se le dice que seleccion
 		}
 		else//el objeto no esta al frente de la camara
 		{
-			string direction = GetDirection (indexChar);//obtiene la direccion en la que se debe mover toda la animacion
+			string direction = GetDirection (index);//obtiene la direccion en la que se debe mover toda la animacion
 
-			while(GetDistance(indexChar) > minRangeDistance)//validando que ese objeto no este frente de la camara
+			while(GetDistance(index) > minRangeDistance)//validando que ese objeto no este frente de la camara
 			{
 				for(int i=0;i<objectsCarousel.Count;i++)
 				{
@@ -212,7 +210,7 @@ public class CarouselController : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 
-			currentVisibleObject = indexChar;
+			currentVisibleObject = index;
 			gameObject.SendMessage("AnimateGiro");
 		}
 
@@ -256,9 +254,7 @@ public class CarouselController : MonoBehaviour
 	}
 	private float GetDistance(int index)
 	{
-		float dis = Vector3.Distance(new Vector3(0f,positionY,radio),objectsCarousel[index].transform.localPosition);
-
-		return dis;
+		return Vector3.Distance(new Vector3(0f,positionY,radio),objectsCarousel[index].transform.localPosition);
 	}
 	private bool ValidateRangeTouch(Touch touch)
 	{

@@ -75,14 +75,13 @@ public class ControllerCharacter : MonoBehaviour
 		for(int i = 0; i < CharacterListData.characterList.Count; i++)
 		{
 			CharacterListParameters charac = CharacterListData.characterList[i];
-			string bundleUrl = string.Empty;
 
 			// Entries that share a parentFile must be adjacent, because one bundle is fetched per
 			// run of equal parents and TransferFiles.bundle is reused for the following entries.
 			if(charac.parentFile != prevParent)
 			{
 				prevParent = charac.parentFile;
-				bundleUrl = TransferFiles.GetPathFile(charac.parentFile + ".unity3d", charac.location, true);
+				string bundleUrl = TransferFiles.GetPathFile(charac.parentFile + ".unity3d", charac.location, true);
 				yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar));
 			}
 			// _characterPrefabs index i must match characterList index i, since SetCharacters and every
@@ -96,8 +95,7 @@ public class ControllerCharacter : MonoBehaviour
 	{
 		for (int i = 0; i < CharacterListData.characterList.Count; i++) 
 		{
-			GameObject t = (GameObject) Instantiate(_characterPrefabs[i]);
-			_characters.Add(t);
+			_characters.Add((GameObject) Instantiate(_characterPrefabs[i]));
 		}
 		_carousel.objectsCarousel = _characters;
 		_carousel.InitializeObjectsCarousel();
@@ -215,8 +213,7 @@ public class ControllerCharacter : MonoBehaviour
 
 	private Text GetTextLabel(GameObject parent, string name)
 	{
-		Text _lblTitle = parent.transform.FindChild(name).gameObject.GetComponent<Text>();
-		return _lblTitle;
+		return parent.transform.FindChild(name).gameObject.GetComponent<Text>();
 	}
 
 	public void BuyCharacter()
@@ -259,9 +256,8 @@ public class ControllerCharacter : MonoBehaviour
 	private IEnumerator DownloadCharacter()
 	{						
 		CharacterListParameters _char = CharacterListData.characterList[_currentCharacter];				
-		string bundleUrl = string.Empty;			
 		// Example: _server "S/", platform Android, fileName "Lola" gives "S/Android/lola.unity3d".
-		bundleUrl = _server + string.Empty + Application.platform.ToString() + "/" + _char.fileName.ToLower() + ".unity3d";
+		string bundleUrl = _server + string.Empty + Application.platform.ToString() + "/" + _char.fileName.ToLower() + ".unity3d";
 		Debug.Log("bundleUrl : " + bundleUrl);
 		yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar, _char.fileName.ToLower() + ".unity3d"));
 		// Points are removed and state is saved only after the download coroutine ends, so

@@ -132,15 +132,12 @@ public class ControllerGame : MonoBehaviour
 		// game; hits never refill it.
 		if(CurrentGameData.Instance.levelType == "god" && !upDirection)
 		{
-			float sModify = 1f / 3;
-			_progress.value -= sModify;
+			_progress.value -= 1f / 3;
 		}
 		else if(CurrentGameData.Instance.levelType != "god")
 		{
-			float sModify;
-
 			// Example: 200 notes gives 0.025 up per hit and 0.05 down per miss.
-			sModify = (1f / totalNotes) * 5;
+			float sModify = (1f / totalNotes) * 5;
 
 			if(upDirection)
 			{
@@ -327,15 +324,13 @@ public class ControllerGame : MonoBehaviour
 
 	private void SetFinishCharacter()
 	{
-		int _index = CurrentGameData.Instance.charIndex;
-		_fCharacter.sprite = _finishCharacters[_index];
+		_fCharacter.sprite = _finishCharacters[CurrentGameData.Instance.charIndex];
 		_fCharacter.SetNativeSize();
 	}
 
 	private void SetGameOverCharacter()
 	{
-		int _index = CurrentGameData.Instance.charIndex;
-		_gCharacter.sprite = _finishCharacters[_index];
+		_gCharacter.sprite = _finishCharacters[CurrentGameData.Instance.charIndex];
 		_gCharacter.SetNativeSize();
 	}
 
@@ -431,17 +426,11 @@ public class ControllerGame : MonoBehaviour
 
 	public void SendEventData(string type)
 	{
-		Dictionary<string, string> characterSong = new Dictionary<string, string>();
+		Dictionary<string, object> characterSong = new Dictionary<string, object>();
 		characterSong.Add( "Characters", CurrentGameData.Instance.charName );
 		characterSong.Add( "Song", CurrentGameData.Instance.songName );
 
-		string _eventType = type;
-
-		Dictionary<string, object> characterSong1 = new Dictionary<string, object>();
-		characterSong1.Add( "Characters", CurrentGameData.Instance.charName );
-		characterSong1.Add( "Song", CurrentGameData.Instance.songName );
-
-		Analytics.CustomEvent(_eventType, characterSong1);//UnityAnalytics
+		Analytics.CustomEvent(type, characterSong);//UnityAnalytics
 	}
 
 	public void FinishGame()

@@ -88,9 +88,7 @@ public class ControllerItemSong : MonoBehaviour {
 		string _file = _parameters.fileName + "_preview.jpg";
 		string _path = _server + _file;
 
-		string bundleUrl = string.Empty;
-		
-		bundleUrl = TransferFiles.isExistFile(_file);
+		string bundleUrl = TransferFiles.isExistFile(_file);
 		
 		if(bundleUrl == string.Empty) {
 			bundleUrl = _path;
@@ -205,9 +203,7 @@ public class ControllerItemSong : MonoBehaviour {
 
 	public IEnumerator LoadSong() {
 
-		string bundleUrl = string.Empty;
-
-		bundleUrl = TransferFiles.GetPathFile(_parameters.fileName + ".unity3d", _parameters.location, true);
+		string bundleUrl = TransferFiles.GetPathFile(_parameters.fileName + ".unity3d", _parameters.location, true);
 		
 		Debug.Log("bundleUrl : " + bundleUrl);
 		
@@ -275,9 +271,7 @@ public class ControllerItemSong : MonoBehaviour {
 
 	public IEnumerator DownloadNewSong () {
 
-		string bundleUrl = string.Empty;	
-
-		bundleUrl = _controller._server + string.Empty + Application.platform + "/" + _parameters.fileName + ".unity3d";
+		string bundleUrl = _controller._server + string.Empty + Application.platform + "/" + _parameters.fileName + ".unity3d";
 		
 		Debug.Log("bundleUrl : " + bundleUrl);
 		
@@ -302,10 +296,9 @@ public class ControllerItemSong : MonoBehaviour {
 
 	void EnviarDatosFlurry (SongListParameters sParameters) {
 		
-		string _eventId = "Download";		
 		var dictionary = new System.Collections.Generic.Dictionary<string, object> ();		
 		dictionary.Add("Song", sParameters.fileName);
-		UnityEngine.Analytics.Analytics.CustomEvent(_eventId, dictionary);
+		UnityEngine.Analytics.Analytics.CustomEvent("Download", dictionary);
 	}
 
 	public void HideButtons() {

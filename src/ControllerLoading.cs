@@ -105,8 +105,6 @@ public class ControllerLoading : MonoBehaviour {
 
 	IEnumerator LoadCharacterList() {
 
-		string prevParent = string.Empty;
-		
 		string file = TransferFiles.GetPathFile(_filenameCharacters);
 
 		yield return StartCoroutine(TransferFiles.GetTextFile(file));
@@ -159,9 +157,7 @@ public class ControllerLoading : MonoBehaviour {
 
 			CharacterListParameters charac = CharacterListData.characterList[i];
 
-			string bundleUrl = string.Empty;
-			
-			bundleUrl = TransferFiles.GetPathFile(charac.fileName + ".unity3d", charac.location, true);
+			string bundleUrl = TransferFiles.GetPathFile(charac.fileName + ".unity3d", charac.location, true);
 
 			yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar));
 			charac.characterGame = TransferFiles.bundle.LoadAsset(charac.charName, typeof(GameObject)) as GameObject;

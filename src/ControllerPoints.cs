@@ -29,22 +29,18 @@ public class ControllerPoints : MonoBehaviour {
 	}
 		
 	public void AddPoints(int points){
-		int _current = _totalPoints;
-		_current += points;
-		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _current;
+		_totalPoints += points;
+		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _totalPoints;
 
-		PlayerPrefs.SetInt("game-points", _current);
-		_totalPoints = _current; 
+		PlayerPrefs.SetInt("game-points", _totalPoints);
 		_aSource.Play();
 	}
 
 	public void RemovePoints(int points){
-		int _current = _totalPoints;
-		_current -= points;
-		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _current;
+		_totalPoints -= points;
+		_lblPoints.text = Utility.GetTextLocalize("have") + " " + _totalPoints;
 
-		PlayerPrefs.SetInt("game-points", _current);
-		_totalPoints = _current;
+		PlayerPrefs.SetInt("game-points", _totalPoints);
 		_aSource.Play();
 	}
 

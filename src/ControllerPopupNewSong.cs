@@ -45,8 +45,7 @@ public class ControllerPopupNewSong : MonoBehaviour {
 		string _file = _songParam.fileName + "_preview_new.jpg";
 		string _path = _server + "imgpreviewsong/" + _file;
 
-		string bundleUrl = string.Empty;
-		bundleUrl = TransferFiles.isExistFile( _file);
+		string bundleUrl = TransferFiles.isExistFile( _file);
 		if(bundleUrl == string.Empty){
 			bundleUrl = _path;
 		}else{
@@ -96,8 +95,7 @@ public class ControllerPopupNewSong : MonoBehaviour {
 			}
 		}else{
 			_btnDownload.SetActive(false);
-			string _points = string.Format(Utility.GetTextLocalize("titlePopupNoDownload2"), _songParam.minScore, (_songParam.minScore - ControllerPoints.GetPoints).ToString());
-			_message.text = _points;
+			_message.text = string.Format(Utility.GetTextLocalize("titlePopupNoDownload2"), _songParam.minScore, (_songParam.minScore - ControllerPoints.GetPoints).ToString());
 			_anim.SetTrigger("showError");
 		}
 	}		
@@ -110,8 +108,7 @@ public class ControllerPopupNewSong : MonoBehaviour {
 
 	IEnumerator Download (){
 		
-		string bundleUrl = string.Empty;
-		bundleUrl = _server+Application.platform+"/"+(_songParam.fileName+".unity3d");
+		string bundleUrl = _server+Application.platform+"/"+(_songParam.fileName+".unity3d");
 		Debug.Log("bundleUrl : "+bundleUrl);
 		yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progress, _songParam.fileName+".unity3d"));					
 		_songParam.clip = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-song", typeof(AudioClip)) as AudioClip;
@@ -120,8 +117,7 @@ public class ControllerPopupNewSong : MonoBehaviour {
 		_songParam.songMedium = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-medium", typeof(SongData)) as SongData;
 		_songParam.songHard = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-hard", typeof(SongData)) as SongData;
 		TransferFiles.bundle.Unload(false);
-		GameObject _gPoints = GameObject.Find("Canvas/Panel/Points");
-		_gPoints.GetComponent<ControllerPoints>().RemovePoints(_songParam.minScore);
+		GameObject.Find("Canvas/Panel/Points").GetComponent<ControllerPoints>().RemovePoints(_songParam.minScore);
 		_songParam.state = "downloaded";
 		
 		SongListData.songList[_songParam.indexLevel].state = "downloaded";	

@@ -24,10 +24,8 @@ public class ControllerPreviusGame : MonoBehaviour
         // and the scene never changes.
         if (bool.Parse(PlayerPrefs.GetString("enable_character")))
         {
-            int i = CurrentGameData.Instance.charIndex;
-            CharacterListParameters charac = CharacterListData.characterList[i];
-            string bundleUrl = string.Empty;
-            bundleUrl = TransferFiles.GetPathFile(charac.fileName.ToLower() + ".unity3d", charac.location, true);
+            CharacterListParameters charac = CharacterListData.characterList[CurrentGameData.Instance.charIndex];
+            string bundleUrl = TransferFiles.GetPathFile(charac.fileName.ToLower() + ".unity3d", charac.location, true);
             Debug.Log("bundleUrl " + bundleUrl);
             // Must finish before TransferFiles.bundle is read below.
             yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar));

@@ -94,10 +94,9 @@ public class ControllerSongPopup : MonoBehaviour
     {
         string _file = _param.fileName + "_preview.jpg";
         string _path = _server + "imgpreviewsong/" + _file;
-        string bundleUrl = string.Empty;
 
         // An empty result means there is no local copy, so the server path is used.
-        bundleUrl = TransferFiles.isExistFile(_file);
+        string bundleUrl = TransferFiles.isExistFile(_file);
 
         if(bundleUrl == string.Empty)
         {
@@ -208,10 +207,8 @@ public class ControllerSongPopup : MonoBehaviour
     
 	public IEnumerator DownloadNewSong()
 	{
-		string bundleUrl = string.Empty;
-		
 		// With fileName "song1" on Android this gives _server + "Android/song1.unity3d".
-		bundleUrl = _server + string.Empty + Application.platform + "/" + _param.fileName + ".unity3d";
+		string bundleUrl = _server + string.Empty + Application.platform + "/" + _param.fileName + ".unity3d";
 
 	    Debug.Log("bundleUrl : " + bundleUrl);
 

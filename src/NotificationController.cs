@@ -107,12 +107,11 @@ public class NotificationController : MonoBehaviour
     /// <returns>The data GCM.</returns>
     IEnumerator SaveDataGCM()
     {
-        string registerId = string.Empty;
         while (GCM.GetRegistrationId() == string.Empty)
         {
             yield return new WaitForSeconds(0.1f);
         }
-        registerId = GCM.GetRegistrationId();
+        string registerId = GCM.GetRegistrationId();
 
         WWWForm form = new WWWForm();
         form.AddField("name", SystemInfo.deviceModel);
@@ -144,12 +143,11 @@ public class NotificationController : MonoBehaviour
     /// <returns>The data GCM.</returns>
     IEnumerator UpdateDataGCM()
     {
-        string registerId = string.Empty;
         while (GCM.GetRegistrationId() == string.Empty)
         {
             yield return new WaitForSeconds(0.1f);
         }
-        registerId = GCM.GetRegistrationId();
+        string registerId = GCM.GetRegistrationId();
 
         WWWForm form = new WWWForm();
         form.AddField("name", SystemInfo.deviceModel);
