@@ -111,7 +111,7 @@ public class CarouselController : MonoBehaviour
 						{
 							// The rotation is deltaX / sensitivity × deltaTime. With sensitivity
 							// 1, a 30 px move at 60 fps turns the carousel by 0.5 rad.
-							angles[i] -= (((touch.deltaPosition.x/sensitivity)))*Time.deltaTime;//se pone - y no + por el sentido de giro del objeto
+							angles[i] -= (touch.deltaPosition.x/sensitivity)*Time.deltaTime;//se pone - y no + por el sentido de giro del objeto
 							
 							float seno = Mathf.Sin(angles[i]) * radio;
 							float coseno = Mathf.Cos(angles[i]) * radio;
@@ -155,11 +155,11 @@ public class CarouselController : MonoBehaviour
 					// The carousel auto-rotates at 2 / autoSensitivity rad/s. Each frame moves an
 					// object about radio × that rate × deltaTime, so keep the step below
 					// minRangeDistance so that the stop test can catch it.
-					angles[i] -= (((-2)/autoSensitivity))*Time.deltaTime;
+					angles[i] -= (-2/autoSensitivity)*Time.deltaTime;
 				}
 				else if(direction == "right")//animacion de aproximacion si el objeto esta en la izquierda
 				{
-					angles[i] -= (((2)/autoSensitivity))*Time.deltaTime;
+					angles[i] -= (2/autoSensitivity)*Time.deltaTime;
 				}
 				float seno = Mathf.Sin(angles[i]) * radio;
 				float coseno = Mathf.Cos(angles[i]) * radio;
@@ -196,11 +196,11 @@ public class CarouselController : MonoBehaviour
 				{
 					if(direction == "left")//animacion de aproximacion si el objeto esta en la derecha
 					{
-						angles[i] -= (((-2)/autoSensitivity))*Time.deltaTime;
+						angles[i] -= (-2/autoSensitivity)*Time.deltaTime;
 					}
 					else if(direction == "right")//animacion de aproximacion si el objeto esta en la izquierda
 					{
-						angles[i] -= (((2)/autoSensitivity))*Time.deltaTime;
+						angles[i] -= (2/autoSensitivity)*Time.deltaTime;
 					}
 					float seno = Mathf.Sin(angles[i]) * radio;
 					float coseno = Mathf.Cos(angles[i]) * radio;
@@ -260,8 +260,8 @@ public class CarouselController : MonoBehaviour
 	{
 		// Integer arithmetic truncates, so the 20% edge is rounded down. For a height of 1334 it
 		// is 266.
-		float maximo = Screen.height - (((20 * Screen.height) / 100));
-		float minimo = ((20 * Screen.height) / 100);
+		float maximo = Screen.height - (20 * Screen.height) / 100;
+		float minimo = (20 * Screen.height) / 100;
 
 		if(touch.position.y > minimo)
 		{

@@ -257,7 +257,7 @@ public class ControllerCharacter : MonoBehaviour
 	{						
 		CharacterListParameters _char = CharacterListData.characterList[_currentCharacter];				
 		// Example: _server "S/", platform Android, fileName "Lola" gives "S/Android/lola.unity3d".
-		string bundleUrl = _server + string.Empty + Application.platform.ToString() + "/" + _char.fileName.ToLower() + ".unity3d";
+		string bundleUrl = _server + Application.platform + "/" + _char.fileName.ToLower() + ".unity3d";
 		Debug.Log("bundleUrl : " + bundleUrl);
 		yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progressBar, _char.fileName.ToLower() + ".unity3d"));
 		// Points are removed and state is saved only after the download coroutine ends, so

@@ -33,7 +33,7 @@ public class ControllerCharacterAnimationGame : MonoBehaviour
 		if(gameObject.activeSelf)
 		{
 			_indexAnimation = 1;
-			_anim.SetInteger("indexAnimation", 1);
+			_anim.SetInteger("indexAnimation", _indexAnimation);
 		}
 	}
 

@@ -251,7 +251,7 @@ public class ControllerGame : MonoBehaviour
 		int peso = 5500;//El peso que le sumo al puntaje por la cantidad de notas acertadas
 		// Example: 400 notes gives notas 300, mitad 15500, maximo 35500; with 3 check slots
 		// intervalo is 6666, so above 13332 earns 3 checks, above 6666 earns 2, above 0 earns 1.
-		int notas = int.Parse((notesFinal - 100).ToString());
+		int notas = (int)(notesFinal - 100);
 		int mitad = (((notas*100)/3) + peso);
 		int maximo = ((notas*100) + peso);//Puntaje maximo que se puede lograr
 		// Integer division happens before the float conversion.

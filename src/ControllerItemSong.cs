@@ -130,9 +130,9 @@ public class ControllerItemSong : MonoBehaviour {
 	}
 
 	void SetStateButtons() {
-		transform.FindChild("Levels").GetChild(0).GetComponent<Button>().interactable = (_parameters.songEasy == null) ? false : true;
-		transform.FindChild("Levels").GetChild(1).GetComponent<Button>().interactable = (_parameters.songMedium == null) ? false : true;
-		transform.FindChild("Levels").GetChild(2).GetComponent<Button>().interactable = (_parameters.songHard == null) ? false : true;
+		transform.FindChild("Levels").GetChild(0).GetComponent<Button>().interactable = _parameters.songEasy != null;
+		transform.FindChild("Levels").GetChild(1).GetComponent<Button>().interactable = _parameters.songMedium != null;
+		transform.FindChild("Levels").GetChild(2).GetComponent<Button>().interactable = _parameters.songHard != null;
 	}
 
 	void Start() {
@@ -271,7 +271,7 @@ public class ControllerItemSong : MonoBehaviour {
 
 	public IEnumerator DownloadNewSong () {
 
-		string bundleUrl = _controller._server + string.Empty + Application.platform + "/" + _parameters.fileName + ".unity3d";
+		string bundleUrl = _controller._server + Application.platform + "/" + _parameters.fileName + ".unity3d";
 		
 		Debug.Log("bundleUrl : " + bundleUrl);
 		

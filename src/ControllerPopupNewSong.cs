@@ -108,7 +108,7 @@ public class ControllerPopupNewSong : MonoBehaviour {
 
 	IEnumerator Download (){
 		
-		string bundleUrl = _server+Application.platform+"/"+(_songParam.fileName+".unity3d");
+		string bundleUrl = _server+Application.platform+"/"+_songParam.fileName+".unity3d";
 		Debug.Log("bundleUrl : "+bundleUrl);
 		yield return StartCoroutine(TransferFiles.GetBundleFile(bundleUrl, _progress, _songParam.fileName+".unity3d"));					
 		_songParam.clip = TransferFiles.bundle.LoadAsset(_songParam.fileName+"-song", typeof(AudioClip)) as AudioClip;

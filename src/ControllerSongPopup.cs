@@ -208,7 +208,7 @@ public class ControllerSongPopup : MonoBehaviour
 	public IEnumerator DownloadNewSong()
 	{
 		// With fileName "song1" on Android this gives _server + "Android/song1.unity3d".
-		string bundleUrl = _server + string.Empty + Application.platform + "/" + _param.fileName + ".unity3d";
+		string bundleUrl = _server + Application.platform + "/" + _param.fileName + ".unity3d";
 
 	    Debug.Log("bundleUrl : " + bundleUrl);
 
