@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 7-9: the dancer carousel, selecting, buying.
+/// The dancer carousel, selecting, buying.
 public class CharacterTests : GameTest
 {
 	static CarouselController Carousel { get { return Get<CarouselController>("Characters"); } }

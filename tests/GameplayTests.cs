@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 14-17 and 21: playing a song, pause, game over, the finish, the effects.
+/// Playing a song, pause, game over, the finish, the effects.
 public class GameplayTests : GameTest
 {
 	static float Bar { get { return Get<Slider>("sldLife").value; } }

@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 5, 6 and 18: Facebook, remove ads, the store.
+/// Facebook, remove ads, the store.
 public class MainTests : GameTest
 {
 	[Fact]

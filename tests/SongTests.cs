@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 10-13: the song list, previews, unlocking a song, choosing a level.
+/// The song list, previews, unlocking a song, choosing a level.
 public class SongTests : GameTest
 {
 	static Transform Item(string songName)

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 1-4, 19, 20, 22: start-up, the new-song popup, settings, language, music, push registration, lists on disk.
+/// Start-up, the new-song popup, settings, language, music, push registration, lists on disk.
 public class StartupTests : GameTest
 {
 	[Fact]
