@@ -101,10 +101,10 @@ public class MyFacebook : MonoBehaviour
 		Debug.Log("result.Cancelled = " + result.Cancelled);
 		Debug.Log("result.RawResult = " + result.RawResult);
 		List<object> friends = DeserializeJSONInvited (result.RawResult);
-		int num = friends.Count / 5; 
+		int points = friends.Count / 5; 
 		Debug.Log( friends.Count );
-		if ( num > 0 ) {
-			ControllerPoints.S_AddPoints( num );
+		if ( points > 0 ) {
+			ControllerPoints.S_AddPoints( points );
 		}
 	}
 

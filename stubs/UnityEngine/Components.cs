@@ -84,7 +84,7 @@ namespace UnityEngine
 			Vector3 oc = ray.origin - transform.position;
 			float b = Vector3.Dot(oc, ray.direction), c = Vector3.Dot(oc, oc) - radius * radius, disc = b * b - c;
 			if (disc < 0) return false;
-			float t = -b - Mathf.Abs((float)System.Math.Sqrt(disc));
+			float t = -b - (float)System.Math.Sqrt(disc);
 			if (t < 0 || t > maxDistance) return false;
 			hitInfo.distance = t;
 			hitInfo.point = ray.origin + ray.direction * t;
